@@ -81,7 +81,7 @@ namespace check_files_new
                 switch (Check(files.Count()))
                 {
                     case "OK":
-                        result = string.Format("OK: {0} files ({1}: {2})", files.Count(), files.ElementAt<FileInfo>(0).Name, files.ElementAt<FileInfo>(0).LastAccessTime);
+                        result = string.Format("OK: {0} files ({1}: {2})", files.Count(), files.ElementAt(0).Name, files.ElementAt(0).LastAccessTime);
                         exitCode = 0;
                         break;
                     case "UNKNOWN":
@@ -89,11 +89,11 @@ namespace check_files_new
                         exitCode = 3;
                         break;
                     case "WARNING":
-                        result = string.Format("WARNING: {0} files ({1}: {2})", files.Count(), files.ElementAt<FileInfo>(0).Name, files.ElementAt<FileInfo>(0).LastAccessTime);
+                        result = string.Format("WARNING: {0} files ({1}: {2})", files.Count(), files.ElementAt(0).Name, files.ElementAt(0).LastAccessTime);
                         exitCode = 1;
                         break;
                     case "CRITICAL":
-                        result = string.Format("CRITICAL: {0} files ({1}: {2})", files.Count(), files.ElementAt<FileInfo>(0).Name, files.ElementAt<FileInfo>(0).LastAccessTime);
+                        result = string.Format("CRITICAL: {0} files ({1}: {2})", files.Count(), files.ElementAt(0).Name, files.ElementAt(0).LastAccessTime);
                         exitCode = 2;
                         break;
                 }
