@@ -20,7 +20,7 @@ namespace check_files_new
 
             try
             {
-                path = args[0].ToString();
+                path = args[0];
             }
             catch (Exception ex)
             {
@@ -32,7 +32,7 @@ namespace check_files_new
 
             try
             {
-                filter = args[1].ToString();
+                filter = args[1];
             }
             catch (Exception ex)
             {
