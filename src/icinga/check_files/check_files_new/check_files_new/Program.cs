@@ -85,7 +85,7 @@ namespace check_files_new
                         exitCode = 0;
                         break;
                     case "UNKNOWN":
-                        result = string.Format("UNKNOWN: No files found");
+                        result = "UNKNOWN: No files found";
                         exitCode = 3;
                         break;
                     case "WARNING":
